@@ -493,8 +493,8 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
         tempscrollPosition.y = scrollPosition.y <= EdgeY() - 0.5f * itemGap.y * Height() ? scrollPosition.y : scrollPosition.y - EdgeY();
         float x = index * itemGap.x * Width() - tempscrollPosition.x;
         float y = index * itemGap.y * Height() - tempscrollPosition.y;
-        float x2 = EdgeX() - index * itemGap.x * Width() + tempscrollPosition.x;
-        float y2 = EdgeY() - index * itemGap.y * Height() + tempscrollPosition.y;
+        float x2 = x > 0 ? x - EdgeX() : x + EdgeX();
+        float y2 = y > 0 ? y - EdgeY() : y + EdgeY();
         x = Mathf.Abs(x) <= Mathf.Abs(x2) ? x : x2;
         y = Mathf.Abs(y) <= Mathf.Abs(y2) ? y : y2;
 

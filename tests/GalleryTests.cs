@@ -150,6 +150,8 @@ public class GalleryTests
         Assert.Equal(0, gallery.CurrentPage());
         Assert.Equal(0, Scene.At(gallery, 0).x, 0.01);
 
+        // Half the loop away both ways: from page 0 exactly, the direct way is shorter by the loop's extra pixel.
+        gallery.Goto(0);
         gallery.ScrollTo(2);
         seen = Scene.Frames(gallery);
         Assert.Equal(2, gallery.CurrentPage());
