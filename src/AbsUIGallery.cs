@@ -293,6 +293,8 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
 
     public void OnDrag(Vector2 delta)
     {
+        // The pages follow the finger: left moves them left, up moves them up (the layout flips y).
+        ScrollBy(new Vector2(-delta.x, delta.y));
     }
 
     public void OnPress(bool pressed)
