@@ -311,7 +311,9 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
         {
             // A drag beyond a tenth of a gap counts as a swipe back to the previous page,
             // otherwise release snaps to the nearest one.
-            if (pressPosition.x < -itemGap.x * 0.1f)
+            float dragged = scrollScale.y > 0 ? pressPosition.y : pressPosition.x;
+            float swipe = scrollScale.y > 0 ? itemGap.y * 0.1f : itemGap.x * 0.1f;
+            if (dragged < -swipe)
             {
                 var tempscrollPosition = scrollPosition;
 
@@ -330,7 +332,7 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
                 // From page 0 it goes to -1, which wraps to the last page.
                 ScrollTo(pressIndex - 1 >= 0 ? Mathf.Min(t, newIndex) : pressIndex - 1);
             }
-            else if (pressPosition.x > itemGap.x * 0.1f)
+            else if (dragged > swipe)
             {
                 var tempscrollPosition = scrollPosition;
                 tempscrollPosition.x = scrollPosition.x <= EdgeX() - 0.5f * itemGap.x * Width() ? scrollPosition.x : scrollPosition.x - EdgeX();
@@ -394,10 +396,11 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
             }
         }
         var ps = RelativeScrollPosition();
-        float x = ps.x;
+        float x = scrollScale.y > 0 ? ps.y : ps.x;
+        float gap = scrollScale.y > 0 ? itemGap.y : itemGap.x;
         // Rounds the relative position to the nearest page; a negative value first adds one full
         // loop of pages.
-        currentIndex = x < 0 ? (int)((x + itemGap.x * this.PageCount()) / itemGap.x + 0.5f) : (int)(x / itemGap.x + 0.5f);
+        currentIndex = x < 0 ? (int)((x + gap * this.PageCount()) / gap + 0.5f) : (int)(x / gap + 0.5f);
         currentIndex = PageCount() == 0 ? currentIndex : currentIndex % PageCount();
         for (int i = 0; i < galleryItems.Count; i++)
         {
