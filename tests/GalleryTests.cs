@@ -126,7 +126,10 @@ public class GalleryTests
 
         gallery = Scene.Gallery(Horizontal);
         Scene.Frames(gallery, 1);
-        Scene.Swipe(gallery, 0, new Vector2(100, 0));
+        node = gallery.galleryItems[0].gameObject;
+        node.SendMessage("OnPress", true);
+        node.SendMessage("OnDrag", new Vector2(100, 0));
+        node.SendMessage("OnPress", false);
         Scene.Frames(gallery);
         Assert.Equal(3, gallery.CurrentPage());
         Assert.Equal(0, Scene.At(gallery, 3).x, 0.01);

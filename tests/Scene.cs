@@ -58,14 +58,6 @@ static class Scene
         return pages;
     }
 
-    public static void Swipe(AbsUIGallery gallery, int page, Vector2 delta)
-    {
-        GameObject node = gallery.galleryItems[page].gameObject;
-        node.SendMessage("OnPress", true);
-        node.SendMessage("OnDrag", delta);
-        node.SendMessage("OnPress", false);
-    }
-
     public static Vector2 At(AbsUIGallery gallery, int page)
     {
         return gallery.galleryItems[page].RelativePosition;
