@@ -386,7 +386,7 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
         }
         if (scrollPosition.y < EdgeY() - (Height()) * itemGap.y + itemGap.y * 0.1f || currentIndex != 0 || !MathHelper.Equal(delta.y, 0, 0.1f))
         {
-            if (scrollPosition.y >= EdgeY() - (Height()) * itemGap.y - itemGap.y * 0.1f)
+            if (scrollPosition.y >= EdgeY() + itemGap.y * 0.1f)
             {
                 scrollPosition.y -= EdgeY();
             }

@@ -184,5 +184,13 @@ public class GalleryTests
         Scene.Frames(gallery);
         Assert.Equal(2, gallery.CurrentPage());
         Assert.Equal(0, Scene.At(gallery, 2).y, 0.01);
+
+        // Pushed a little past the last page, it settles back on it.
+        gallery.Goto(3);
+        gallery.ScrollBy(new Vector2(0, 5));
+        gallery.ScrollToNearest();
+        Scene.Frames(gallery);
+        Assert.Equal(3, gallery.CurrentPage());
+        Assert.Equal(0, Scene.At(gallery, 3).y, 0.01);
     }
 }
