@@ -64,15 +64,15 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
         {
             // Synchronized accessors keep concurrent subscribe and unsubscribe from losing a
             // handler.
-            wd = (OnPageChange)Delegate.Combine(wd, value);
+            pageChangeHandlers = (OnPageChange)Delegate.Combine(pageChangeHandlers, value);
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         remove
         {
-            wd = (OnPageChange)Delegate.Remove(wd, value);
+            pageChangeHandlers = (OnPageChange)Delegate.Remove(pageChangeHandlers, value);
         }
     }
-    private OnPageChange wd;
+    private OnPageChange pageChangeHandlers;
 
     public delegate void OnPageChange(int newPageIndex);
 
@@ -132,9 +132,9 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
         float x = index * itemGap.x * Width() - scrollPosition.x;
         float y = index * itemGap.y * Height() - scrollPosition.y;
         ScrollBy(new Vector2(x / (scrollScale.x == 0 ? 1 : scrollScale.x), y / (scrollScale.y == 0 ? 1 : scrollScale.y)));
-        if (wd != null)
+        if (pageChangeHandlers != null)
         {
-            wd(index);
+            pageChangeHandlers(index);
         }
     }
 
@@ -509,8 +509,8 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
             StopCoroutine("ScrollByC");
             StartCoroutine("ScrollByC", new Vector2(x / (scrollScale.x == 0 ? 1 : scrollScale.x), y / (scrollScale.y == 0 ? 1 : scrollScale.y)));
         }
-        if (wd != null)
-            wd(index);
+        if (pageChangeHandlers != null)
+            pageChangeHandlers(index);
     }
 
     public void ScrollTo(Vector2 target)
