@@ -322,15 +322,15 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
                 tempscrollPosition.x = scrollPosition.x <= EdgeX() - 0.5f * itemGap.x * Width() ? scrollPosition.x : scrollPosition.x - EdgeX();
                 tempscrollPosition.y = scrollPosition.y <= EdgeY() - 0.5f * itemGap.y * Height() ? scrollPosition.y : scrollPosition.y - EdgeY();
 
-                var t = (int)((tempscrollPosition.x) / (itemGap.x * Width()) + 0.5f);
+                var target = (int)((tempscrollPosition.x) / (itemGap.x * Width()) + 0.5f);
 
                 if (scrollScale.y > 0)
                 {
-                    t = (int)((tempscrollPosition.y) / (itemGap.y * Height()) + 0.5f);
+                    target = (int)((tempscrollPosition.y) / (itemGap.y * Height()) + 0.5f);
                 }
                 var newIndex = pressIndex - 1 >= 0 ? pressIndex - 1 : pressIndex - 1 + galleryItems.Count;
                 // From page 0 it goes to -1, which wraps to the last page.
-                ScrollTo(pressIndex - 1 >= 0 ? Mathf.Min(t, newIndex) : pressIndex - 1);
+                ScrollTo(pressIndex - 1 >= 0 ? Mathf.Min(target, newIndex) : pressIndex - 1);
             }
             else if (dragged > swipe)
             {
@@ -338,14 +338,14 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
                 tempscrollPosition.x = scrollPosition.x <= EdgeX() - 0.5f * itemGap.x * Width() ? scrollPosition.x : scrollPosition.x - EdgeX();
                 tempscrollPosition.y = scrollPosition.y <= EdgeY() - 0.5f * itemGap.y * Height() ? scrollPosition.y : scrollPosition.y - EdgeY();
 
-                var t = (int)((tempscrollPosition.x) / (itemGap.x * Width()) - 0.5f);
+                var target = (int)((tempscrollPosition.x) / (itemGap.x * Width()) - 0.5f);
                 if (scrollScale.y > 0)
                 {
-                    t = (int)((tempscrollPosition.y) / (itemGap.y * Height()) - 0.5f);
+                    target = (int)((tempscrollPosition.y) / (itemGap.y * Height()) - 0.5f);
                 }
                 var newIndex = pressIndex + 1 < galleryItems.Count ? pressIndex + 1 : pressIndex + 1 - galleryItems.Count;
                 // Rounds down so the forward swipe moves at least one page.
-                ScrollTo(Mathf.Max(t, pressIndex + 1));
+                ScrollTo(Mathf.Max(target, pressIndex + 1));
             }
             else
             {
@@ -395,8 +395,8 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
                 scrollPosition.y += EdgeY();
             }
         }
-        var ps = RelativeScrollPosition();
-        float x = scrollScale.y > 0 ? ps.y : ps.x;
+        var relativeScroll = RelativeScrollPosition();
+        float x = scrollScale.y > 0 ? relativeScroll.y : relativeScroll.x;
         float gap = scrollScale.y > 0 ? itemGap.y : itemGap.x;
         // Rounds the relative position to the nearest page; a negative value first adds one full
         // loop of pages.
