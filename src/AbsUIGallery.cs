@@ -343,7 +343,6 @@ public class AbsUIGallery : MonoBehaviour, IUIPage, IUIScroller
                 {
                     target = (int)((tempscrollPosition.y) / (itemGap.y * Height()) - 0.5f);
                 }
-                var newIndex = pressIndex + 1 < galleryItems.Count ? pressIndex + 1 : pressIndex + 1 - galleryItems.Count;
                 // Rounds down so the forward swipe moves at least one page.
                 ScrollTo(Mathf.Max(target, pressIndex + 1));
             }
